@@ -253,7 +253,17 @@ namespace WebMon.HostStub
             settings.CACertificate.RawCACertificate = null;
             return settings;
         }
-        public void SetProxyHttpsSettings(ProxyHttpsSettings settings) { ProxyHttps = settings; }
+        /// <summary>
+        /// Stores the HTTPS settings; their CA certificate replaces the stored one only when it
+        /// holds raw bytes.
+        /// </summary>
+        public void SetProxyHttpsSettings(ProxyHttpsSettings settings)
+        {
+            var certificate = ProxyHttps.CACertificate;
+            ProxyHttps = Copy(settings);
+            if (settings.CACertificate.RawCACertificate == null)
+                ProxyHttps.CACertificate = certificate;
+        }
         public byte[] ExportCACertificate(SslCertificateType type) { return ProxyHttps.CACertificate.RawCACertificate; }
         public void ClearCACertificate() { ProxyHttps.CACertificate = new CACertificate(); }
         public ProxyCacheSettings GetProxyCacheSettings() { return ProxyCache; }
