@@ -78,15 +78,18 @@ namespace WebMon.HostStub
             using (var writer = XmlWriter.Create(path, new XmlWriterSettings { Indent = true }))
                 serializer.WriteObject(writer, this);
         }
-        // Settings are handed out as copies, so that a caller never changes the stored ones.
-        static T Copy<T>(T value)
+        // Copies settings, then changes the copy, so that what a getter leaves out (a password,
+        // the raw certificate) and what a setter keeps never changes the caller's or stored object.
+        static T Copy<T>(T value, Action<T> change = null)
         {
             var copier = new DataContractSerializer(typeof(T));
             using (var ms = new MemoryStream())
             {
                 copier.WriteObject(ms, value);
                 ms.Position = 0;
-                return (T)copier.ReadObject(ms);
+                var copy = (T)copier.ReadObject(ms);
+                change?.Invoke(copy);
+                return copy;
             }
         }
         #endregion
@@ -121,20 +124,10 @@ namespace WebMon.HostStub
         #endregion
 
         #region IGeneralSettings
-        public DatabaseSettings GetDatabaseSettings()
-        {
-            var settings = Copy(Database);
-            settings.Password = null;
-            return settings;
-        }
+        public DatabaseSettings GetDatabaseSettings() { return Copy(Database, s => s.Password = null); }
         public void SetDatabaseSettings(DatabaseSettings settings) { Database = settings; }
         public string GetDatabasePassword() { return Database.Password; }
-        public AlertingSettings GetAlertingSettings()
-        {
-            var settings = Copy(Alerting);
-            settings.Password = null;
-            return settings;
-        }
+        public AlertingSettings GetAlertingSettings() { return Copy(Alerting, s => s.Password = null); }
         public void SetAlertingSettings(AlertingSettings settings) { Alerting = settings; }
         public string GetAlertingServerPassword() { return Alerting.Password; }
         public int GetDataRetention() { return DataRetention; }
@@ -236,23 +229,13 @@ namespace WebMon.HostStub
         #endregion
 
         #region IProxySettings
-        public ProxySettings GetProxySettings()
-        {
-            var settings = Copy(Proxy);
-            settings.ChainedProxyData.Password = null;
-            return settings;
-        }
+        public ProxySettings GetProxySettings() { return Copy(Proxy, s => s.ChainedProxyData.Password = null); }
         public void SetProxySettings(ProxySettings settings) { Proxy = settings; }
         public string GetChainedProxyPassword() { return Proxy.ChainedProxyData.Password; }
         /// <summary>
         /// Gets the HTTPS settings with the CA certificate's issuer name but not its raw bytes.
         /// </summary>
-        public ProxyHttpsSettings GetProxyHttpsSettings()
-        {
-            var settings = Copy(ProxyHttps);
-            settings.CACertificate.RawCACertificate = null;
-            return settings;
-        }
+        public ProxyHttpsSettings GetProxyHttpsSettings() { return Copy(ProxyHttps, s => s.CACertificate.RawCACertificate = null); }
         /// <summary>
         /// Stores the HTTPS settings; their CA certificate replaces the stored one only when it
         /// holds raw bytes.
